@@ -1,0 +1,41 @@
+using UnityEngine;
+
+/// <summary>
+/// Pins an object to a camera viewport position every LateUpdate, so it runs after camera movement
+/// in Update.
+/// </summary>
+public class MenuObject : MonoBehaviour {
+
+    public Vector3 Offset;
+
+    void Start() {
+        _mainCamera = Camera.main;
+    }
+
+    void LateUpdate() {
+        transform.position = getTargetPosition();
+    }
+
+    public Quaternion vectorRotationQ(Vector3 from, Vector3 target) {
+        return Quaternion.Euler(Quaternion.LookRotation(target).eulerAngles - Quaternion.LookRotation(from).eulerAngles);
+    }
+
+    /// <summary>
+    /// Offset.x and Offset.y are viewport coordinates (0..1) and Offset.z is the distance along the
+    /// view ray. Calling this also turns the object to face the camera's forward.
+    /// </summary>
+    public Vector3 getTargetPosition() {
+        Quaternion AdvanceRotation = vectorRotationQ(new Vector3(0, 0, 1), Camera.main.transform.forward);
+
+        Matrix4x4 _AdvanceMatrix = Matrix4x4.TRS(Vector3.zero, AdvanceRotation, new Vector3(1, 1, 1));
+        Vector3 temp = _AdvanceMatrix.MultiplyPoint(Offset);
+
+
+        Ray ray = Camera.main.ViewportPointToRay(Offset);
+
+        transform.forward = Camera.main.transform.forward;
+        return ray.origin + ray.direction * Offset.z;
+    }
+
+    private Camera _mainCamera;
+}
