@@ -166,8 +166,26 @@ public class DataDictionary
 		return null;
 	}
 
+	/// <summary>
+	/// Adds the objects of each named subpattern to the set that names it, at their own offsets.
+	/// </summary>
 	public void resolveObjectSubpattern()
 	{
+		for(int i = 0; i < Areas.Count; i++)
+		{
+			for(int j = 0; j < Areas[i].objectSets.Count; j++)
+			{
+				ObjectSet set = Areas[i].objectSets[j];
+				for(int s = 0; s < set.subpattern.Count; s++)
+				{
+					ObjectSet sub = getObjectSetWithName(set.subpattern[s].Replace(" ", string.Empty));
+					if(sub != null && sub != set)
+					{
+						set.objects.AddRange(sub.objects);
+					}
+				}
+			}
+		}
 	}
 
 

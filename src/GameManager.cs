@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-using FuncWorks.XNode.XExample;
-
 public class GameManager : MonoBehaviour {
 
 	public PlayerController PlayerController;
@@ -147,6 +145,7 @@ public class GameManager : MonoBehaviour {
 
 		PlayerController.updateTubeObjects();
     camera.GetComponent<CamFollow>().TubeObject = PlayerController.MiddleTubeObject;
+    camera.GetComponent<CamFollow>().player = PlayerController;
 		camera.GetComponent<CamFollow>().distance = 5.0f;
 
 		var tails = FindObjectsOfType<Tail>();
@@ -472,7 +471,7 @@ public class GameManager : MonoBehaviour {
 
 		//Check is Highscore
 
-		List<ScoreData> topList = SaveDataManager.GetInstance().GetTopScores(1);
+		List<SaveDataManager.ScoreNamePair> topList = SaveDataManager.GetInstance().GetTopScores(1);
 		// GetTopScores(1) is indexed directly, so at least one stored score must exist; the
 		// highscore label is set before InsertScore so the run is compared only with earlier
 		// scores.

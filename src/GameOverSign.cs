@@ -87,6 +87,10 @@ public class GameOverSign : MonoBehaviour {
 			}
 		}
 
+		public void setAreaName(string name) {
+				AreaTitle.text = name;
+		}
+
 		public void setNewAreaDistance(int distance) {
 			UpcomingAreaLabel.text = "NEW AREA IN "+distance+" LY";
 		}

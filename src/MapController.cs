@@ -114,6 +114,28 @@ public partial class MapController : MonoBehaviour {
 		return realpos;
 	}
 
+	/// <summary>
+	/// Rebuilds the highscore marker for the top score and names the area labels.
+	/// </summary>
+	private void UpdateDynamicItems() {
+		if (_highscoreContainer != null) {
+			Destroy(_highscoreContainer);
+		}
+		_highscoreContainer = new GameObject("HighscoreContainer");
+		_highscoreContainer.transform.parent = transform;
+
+		// Scores keep light years; addScore takes track units, 20 to a light year.
+		SaveDataManager.ScoreNamePair top = SaveDataManager.GetInstance().GetTopScores(1)[0];
+		addScore(top.Distance * 20f, top.Score, top.Name);
+
+		List<string> names = DataDictionary.Shared().getAreaNames();
+		for (int i = 0; i < labels.Count && i < names.Count; i++) {
+			labels[i].text = names[i];
+		}
+
+		SetLatestArea(SaveDataManager.GetInstance().GetTopArea());
+	}
+
 	public void SetLatestArea(int area) {
 		for(int i = 0;i < AreaContainer.Count;i++) {
 			if(i < area) {

@@ -22,6 +22,11 @@ public class ScaleTo : MonoBehaviour
        
     }
 
+    public void execute(Vector3 targetScale, float time)
+    {
+        execute(targetScale, time, null);
+    }
+
     public void execute(Vector3 targetScale, float time, OnFinishedEvent callBackFunction)
     {
         enabled = true;

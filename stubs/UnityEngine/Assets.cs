@@ -98,10 +98,12 @@ namespace UnityEngine
         {
             var boxes = new List<Bounds>();
             if (sharedMesh == null) return boxes;
-            var v = sharedMesh.vertices;
+            Vector3 p = transform.position, s = transform.lossyScale;
+            Quaternion r = transform.rotation;
+            var v = Array.ConvertAll(sharedMesh.vertices, x => p + r * Vector3.Scale(s, x));
             var t = sharedMesh.triangles;
             for (int i = 0; i + 2 < t.Length; i += 3)
-                boxes.Add(Bounds.Around(new[] { transform.TransformPoint(v[t[i]]), transform.TransformPoint(v[t[i + 1]]), transform.TransformPoint(v[t[i + 2]]) }));
+                boxes.Add(Bounds.Around(new[] { v[t[i]], v[t[i + 1]], v[t[i + 2]] }));
             return boxes;
         }
     }

@@ -281,7 +281,8 @@ namespace UnityEngine
 
     public static class Random
     {
-        static System.Random rnd = new System.Random();
+        // The same seed at every start, so the same typed commands replay the same run.
+        static System.Random rnd = new System.Random(0);
         public static void InitState(int seed) { rnd = new System.Random(seed); }
         // The int form leaves max out.
         public static int Range(int min, int max) { return max <= min ? min : rnd.Next(min, max); }

@@ -1,0 +1,97 @@
+// One test a job of ../shared/design.md, through the example as a user runs it.
+using System.IO;
+using System.Linq;
+using System.Runtime.Serialization.Formatters.Binary;
+using Xunit;
+
+public class JobTests
+{
+    static readonly string[] AreaNames = { "Launch", "City", "Desert", "Ocean", "Forest", "Canyon", "Milky Way", "Nebula", "Asteroids", "Rainbow", "The End" };
+
+    [System.Serializable]
+    public class Intruder { public int Value; }
+
+    [Fact]
+    public void StartShowsTheIntroWritesTheSaveFileAndLoadsTheData()
+    {
+        var start = new Start();
+        var screens = start.Run("wait 1\n");
+        Assert.True(Start.Shows(screens[0], "P R E S S  S P A C E"));
+        Assert.True(File.Exists(start.SaveFile));
+        Assert.Equal("", start.Errors);
+    }
+
+    [Fact]
+    public void IntroGoesToTheMapOnReturnOnlyOnceTheIntroIsIn()
+    {
+        var start = new Start();
+        var screens = start.Run("press Return\nwait 3\npress Return\nwait 5\n");
+        Assert.True(Start.Shows(screens[1], "P R E S S  S P A C E"));
+        var map = screens[3];
+        Assert.Equal(new[] { 3f, -4.55f, -196.2f }, Start.Camera(map));
+        Assert.False(Start.Shows(map, "P R E S S  S P A C E"));
+        Assert.True(Start.Shows(map, "0") && Start.Shows(map, "H I G H S C O R E"));
+        Assert.True(Start.Shows(map, "PLAY <SPACE>") && Start.Shows(map, "CARS <G>"));
+        Assert.All(AreaNames, name => Assert.True(Start.Shows(map, name)));
+    }
+
+    [Fact]
+    public void MapPansWithMomentumWithinItsBounds()
+    {
+        var screens = new Start().Run(Start.ToMap + "hold RightArrow 1\nwait 1\nhold LeftArrow 4\nhold RightArrow 8\n");
+        float x(int i) => Start.Camera(screens[i])[0];
+        Assert.True(x(3) > 3);
+        Assert.True(x(4) > x(3));
+        Assert.Equal(0f, x(5));
+        Assert.Equal(110f, x(6));
+    }
+
+    [Fact]
+    public void CarSelectionBrowsesAndSavesOnlyAnUnlockedCar()
+    {
+        var start = new Start();
+        var gameOver = start.Run(Start.ToMap + "press Space\n" + Start.Tutorial + "wait 60\n", "2").Last();
+        Assert.True(Start.Shows(gameOver, "N E W  C A R  U N L O C K E D"));
+
+        var screens = start.Run(Start.ToMap + "press G\nwait 1\npress RightArrow\npress RightArrow\npress Return\nwait 1\n" +
+            "press G\nwait 1\npress RightArrow\npress Escape\nwait 1\npress G\nwait 1\n");
+        Assert.True(Start.Shows(screens[4], "ROOKIE") && Start.Shows(screens[4], "BALANCED") && Start.Shows(screens[4], "THREE LIVES"));
+        Assert.True(Start.Shows(screens[5], "DRIFTER") && !Start.Shows(screens[5], "REACH AREA 2"));
+        Assert.True(Start.Shows(screens[6], "TANK") && Start.Shows(screens[6], "REACH AREA 3"));
+        Assert.False(Start.Shows(screens[8], "TANK"));
+        Assert.True(Start.Shows(screens[10], "ROOKIE"));
+        Assert.True(Start.Shows(screens[11], "DRIFTER"));
+        Assert.True(Start.Shows(screens[15], "DRIFTER"));
+    }
+
+    [Fact]
+    public void OptionsMuteAndUnmuteAndTheFlagIsSaved()
+    {
+        var start = new Start();
+        var screens = start.Run(Start.ToMap + "press I\nwait 1\npress M\npress Escape\nwait 1\n");
+        Assert.True(Start.Shows(screens[4], "MUTE AUDIO <M>"));
+        Assert.True(Start.Shows(screens[5], "UNMUTE AUDIO <M>"));
+        Assert.Equal(Start.Camera(screens[2]), Start.Camera(screens[7]));
+        Assert.False(Start.Shows(screens[7], "UNMUTE AUDIO <M>"));
+
+        screens = start.Run(Start.ToMap + "press I\nwait 1\npress M\n");
+        Assert.True(Start.Shows(screens[4], "UNMUTE AUDIO <M>"));
+        Assert.True(Start.Shows(screens[5], "MUTE AUDIO <M>"));
+    }
+
+    [Fact]
+    public void DriveFollowsTheCarThatSteersAndSpeedsUpAndSplits()
+    {
+        var start = new Start();
+        var screens = start.Run(Start.ToMap + "press Space\n" + Start.Tutorial + "wait 3\nwait 1\nhold UpArrow 2\nhold UpArrow 1\nhold DownArrow 2\nhold DownArrow 1\nhold LeftArrow 1\n");
+        int s = 12;
+        float normal = Start.Distance(screens[s], screens[s + 1]);
+        float fast = Start.Distance(screens[s + 2], screens[s + 3]);
+        float split = Start.Distance(screens[s + 4], screens[s + 5]);
+        Assert.True(normal > 15, "normal " + normal);
+        Assert.True(fast > normal * 1.2f, "fast " + fast + " normal " + normal);
+        Assert.True(split < normal * 0.8f, "split " + split + " normal " + normal);
+        Assert.NotEqual(Start.Camera(screens[s + 5])[0], Start.Camera(screens[s + 6])[0]);
+        Assert.Equal("", start.Errors);
+    }
+}
