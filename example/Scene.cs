@@ -240,7 +240,10 @@ static class Scene
         Particles(crash, 1.5f);
 
         var barrier = Prefab("Barrier");
-        barrier.AddComponent<TubeObject>().isLongCollider = true;
+        // A barrier's mesh starts from the centre line.
+        var barrierTube = barrier.AddComponent<TubeObject>();
+        barrierTube.isLongCollider = true;
+        barrierTube.normalOffset = 0;
         Mesh(barrier);
         barrier.AddComponent<MeshCollider>();
         barrier.AddComponent<Barrier>().quad = Obj("Quad", barrier);

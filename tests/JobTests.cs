@@ -94,4 +94,110 @@ public class JobTests
         Assert.NotEqual(Start.Camera(screens[s + 5])[0], Start.Camera(screens[s + 6])[0]);
         Assert.Equal("", start.Errors);
     }
+
+    [Fact]
+    public void FirstDriveFreezesAtTheTutorialStopsUntilTheAskedKey()
+    {
+        string stop = "wait 2\nwait 2\n";
+        var screens = new Start().Run(Start.ToMap + "press Space\nwait 3\nwait 2\npress RightArrow\n" + stop +
+            "press DownArrow\nwait 2\npress UpArrow\n" + stop + "press DownArrow\n" + stop + "press LeftArrow\n" + stop);
+        Assert.True(Start.Distance(screens[4], screens[5]) < 5);
+        Assert.True(Start.Distance(screens[6], screens[7]) > 20);
+        Assert.True(Start.Distance(screens[7], screens[8]) < 5);
+        Assert.True(Start.Distance(screens[9], screens[10]) < 5);
+        Assert.True(Start.Distance(screens[11], screens[12]) > 20);
+        Assert.True(Start.Distance(screens[12], screens[13]) < 5);
+        Assert.True(Start.Distance(screens[14], screens[15]) > 20);
+        Assert.True(Start.Distance(screens[15], screens[16]) < 5);
+        Assert.True(Start.Distance(screens[17], screens[18]) > 20);
+        Assert.True(Start.Distance(screens[18], screens[19]) > 20);
+    }
+
+    static int Number(string screen, string pattern)
+    {
+        return int.Parse(System.Text.RegularExpressions.Regex.Match(screen, "(?m)^  " + pattern + "$").Groups[1].Value);
+    }
+
+    [Fact]
+    public void ObstaclesCostLivesNearMissesAndFastDrivingGivePoints()
+    {
+        var start = new Start();
+        var screens = start.Run(Start.ToMap + "press Space\n" + Start.Tutorial + "hold UpArrow 4\nwait 1\nwait 1\nwait 1\nwait 1\nwait 1\nwait 1\nwait 40\n");
+        Assert.Equal(3, Start.Lives(screens[11]));
+        Assert.Contains(screens.Skip(12), screen => screen.Contains("life bar: 2 of 5"));
+        var sign = screens.Last();
+        Assert.True(Number(sign, @"\+ (\d+)") > 0);
+        Assert.True(Number(sign, @"(\d+) \+") > 0);
+        Assert.Equal("", start.Errors);
+    }
+
+    [Fact]
+    public void EnteringAnAreaShowsItsNameAndSpeed()
+    {
+        var screens = new Start().Run(Start.ToMap + "press Space\n" + Start.Tutorial + "wait 2\nwait 2\nwait 2\nwait 2\nwait 2\nwait 2\nwait 2\nwait 2\nwait 2\nwait 2\n");
+        Assert.False(Start.Shows(screens[11], "C I T Y "));
+        Assert.Contains(screens, screen => Start.Shows(screen, "C I T Y ") && Start.Shows(screen, "S P E E D  x1.1"));
+    }
+
+    [Fact]
+    public void GameOverAddsTheScorePartsAndSavesTheTopScore()
+    {
+        var start = new Start();
+        var sign = start.Run(Start.ToMap + "press Space\n" + Start.Tutorial + "wait 60\n").Last();
+        int total = Number(sign, @"(\d+)"), distance = Number(sign, @"(\d+) LY");
+        Assert.Equal(distance + Number(sign, @"\+ (\d+)") + Number(sign, @"(\d+) \+"), total);
+        Assert.True(Number(sign, @"NEW AREA IN (\d+) LY") > 0);
+        Assert.True(Start.Shows(sign, "N E W  H I G H S C O R E"));
+        Assert.True(Start.Shows(sign, "City") || Start.Shows(sign, "Launch"));
+
+        var map = start.Run(Start.ToMap)[2];
+        Assert.True(Start.Shows(map, "" + total));
+    }
+
+    [Fact]
+    public void EndWallFreezesTheCarAndCompletesTheGame()
+    {
+        var sign = new Start().Run(Start.ToMap + "press Space\n" + Start.Tutorial + "wait 25\nwait 5\n", "10");
+        Assert.True(Start.Distance(sign[^2], sign[^1]) < 1);
+        Assert.True(Start.Shows(sign[^1], "G A M E  C O M P L E T E D"));
+        Assert.DoesNotContain("NEW AREA IN", sign[^1]);
+    }
+
+    [Fact]
+    public void InTheDriveRRestartsTheRunAndEscapeGoesBackToTheMap()
+    {
+        var start = new Start();
+        var screens = start.Run(Start.ToMap + "press Space\n" + Start.Tutorial + "wait 12\npress R\nwait 3\nwait 2\npress Escape\nwait 3\n");
+        Assert.True(Start.Lives(screens[12]) < 3);
+        Assert.Equal(3, Start.Lives(screens[14]));
+        Assert.True(Start.Distance(screens[14], screens[15]) > 20);
+        Assert.Equal(Start.Camera(screens[2]), Start.Camera(screens[17]));
+        Assert.True(Start.Shows(screens[17], "Launch"));
+        Assert.DoesNotContain("life bar", screens[17]);
+        Assert.Equal("", start.Errors);
+    }
+
+    [Fact]
+    public void QOnTheMapQuits()
+    {
+        var start = new Start();
+        var screens = start.Run(Start.ToMap + "press Q\nwait 1\nwait 1\n");
+        Assert.Equal(4, screens.Count);
+        Assert.EndsWith("quit\n", screens[3]);
+    }
+
+    [Fact]
+    public void SaveFileCarriesOverAndOneNamingAForeignTypeIsRefused()
+    {
+        var start = new Start();
+        start.Run(Start.ToMap + "press Space\n" + Start.Tutorial + "wait 60\n");
+        var screens = start.Run(Start.ToMap + "press Space\nwait 3\nwait 2\n");
+        Assert.False(Start.Shows(screens[2], "0"));
+        Assert.True(Start.Distance(screens[4], screens[5]) > 20);
+
+        using (var file = File.Create(start.SaveFile)) new BinaryFormatter().Serialize(file, new Intruder());
+        screens = start.Run("wait 1\n");
+        Assert.Contains("Unexpected type in save data", start.Errors);
+        Assert.False(Start.Shows(screens[0], "P R E S S  S P A C E"));
+    }
 }
