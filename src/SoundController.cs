@@ -48,7 +48,7 @@ public class SoundController : MonoBehaviour {
 	}
 
 	public bool IsPlayingEndMusic() {
-		return endTarget > 0;
+		return EndMusic.isPlaying;
 	}
 
 	public void FadeOutAllMusic() {
