@@ -142,7 +142,9 @@ public class PlayerController : MonoBehaviour {
 		} else if (Input.GetKey(KeyCode.UpArrow)) {
 			targetMultiplyer = 1f + 0.5f * _car.fastdrivingspeed;
 		}
-		speedMultiplyer = Mathf.Lerp(speedMultiplyer, targetMultiplyer, Time.deltaTime * 2f);
+		// Moves at a fixed rate, so it settles at exactly 1 once Up is let go.
+		float step = Time.deltaTime * 1.5f;
+		speedMultiplyer = targetMultiplyer > speedMultiplyer ? Mathf.Min(speedMultiplyer + step, targetMultiplyer) : Mathf.Max(speedMultiplyer - step, targetMultiplyer);
 
 		// Fast driving earns speed points and recharges a lost life every 10 s at liferegeneration 1.
 		if (speedMultiplyer > 1) {

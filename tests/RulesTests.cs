@@ -191,6 +191,11 @@ public class RulesTests
         World.Frames(3);
         Assert.Equal(3, player.Lifes);
         Assert.True(player.speedMultiplyer > 1.4f && player._fastBonusPoints > 20);
+        Engine.SetHeldKeys(new KeyCode[0]);
+        World.Frames(1);
+        float points = player._fastBonusPoints;
+        World.Frames(1);
+        Assert.Equal((1f, points), (player.speedMultiplyer, player._fastBonusPoints));
         World.Reset();
     }
 
