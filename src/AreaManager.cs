@@ -16,12 +16,20 @@ public class AreaManager : MonoBehaviour {
 
 	/// <summary>
 	/// Passing -1 only fades out the current area. An index equal to the current area does nothing,
-	/// and area 6 and area 9 have extra tube effects that fade out when they are left.
+	/// and area 6 and area 9 have extra tube effects that fade out when they are left, also for -1.
 	/// </summary>
 	public void setActiveArea(int area) {
 		if(area == -1) {
 			if(currentArea != -1) {
 				areaObjects[currentArea].GetComponent<AreaObject>().fadeOut(5.0f);
+
+				if (currentArea == 6) {
+					MilkyTubeController.FadeOut();
+				}
+
+				if (currentArea == 9) {
+					RainBowTube.FadeOut();
+				}
 			}
 		} else if(area != currentArea) {
 

@@ -105,8 +105,8 @@ public class Barrier : MonoBehaviour {
 			triangleList.Add(baseI + 1);
 			triangleList.Add(baseI + 2);
 
-			triangleList.Add(baseI + 1);
 			triangleList.Add(baseI + 2);
+			triangleList.Add(baseI + 1);
 			triangleList.Add(baseI + 3);
 		}
 

@@ -34,9 +34,8 @@ public class CamFollow : MonoBehaviour
 
 	public void hideStreetName()
 	{
-		// Leaves streetNameState unchanged, so a running fade-in or fade-out sets the opacity
-		// again on its next frame.
 		streetNameMaterial.SetFloat("_opacity", 0.0f);
+		streetNameState = -1;
 	}
 
 	void Update()

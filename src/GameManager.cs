@@ -133,10 +133,9 @@ public class GameManager : MonoBehaviour {
 
 		PlayerController.reset(SaveDataManager.GetInstance().GetSelectedCar());
 		PlayerController.MiddleTubeObject.Path = _currentPathSegment;
-		// Path positions are 20 times the shown light-year distance, so an area start of 200 LY
-		// gives 200 * 0.05 + 10 = 20; the extra 10 keeps obstacles from being placed right where
-		// the player starts.
-		PlayerController.MiddleTubeObject.PathPos = DataDictionary.Shared().getDistanceOfArea(startArea) * 0.05f + 10; //10 incremens to prevent obstical placment at start
+		// The first segment starts at the start area's distance; the extra 10 keeps obstacles from
+		// being placed right where the player starts.
+		PlayerController.MiddleTubeObject.PathPos = DataDictionary.Shared().getDistanceOfArea(startArea) + 10; //10 incremens to prevent obstical placment at start
 		PlayerController.MiddleTubeObject.Angle = 0f;
 		PlayerController.MiddleTubeObject.updateTransform();
 
@@ -377,6 +376,7 @@ public class GameManager : MonoBehaviour {
 			// objects just behind the camera stay visible; i is stepped back because RemoveAt
 			// shifts the next chunk into slot i.
 			if (tubePos > _chunkList[i].GetComponent<Chunk>().tubeSegment.path.endPathPos + 100) {
+				Destroy(_chunkList[i].GetComponent<Chunk>().tubeSegment.GetComponent<MeshFilter>().sharedMesh);
 				Destroy(_chunkList[i]);
 				_chunkList.RemoveAt(i);
 				i--;
@@ -395,6 +395,7 @@ public class GameManager : MonoBehaviour {
 
 		for (var i = 0; i<_chunkList.Count; i++) {
 			_chunkList[i].GetComponent<Chunk>().tubeSegment.transform.position += translate;
+			if (!_PathSegments.Contains(_chunkList[i].GetComponent<Chunk>().pathSegment)) _chunkList[i].GetComponent<Chunk>().pathSegment.position += translate;
 			var numChildren = _chunkList[i].GetComponent<Chunk>().objectContainer.transform.childCount;
 
 			for (var k = 0; k < numChildren; k++) {

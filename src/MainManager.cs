@@ -211,7 +211,7 @@ public class MainManager : MonoBehaviour {
 
     void GameToResetTransitionFinished() {
         GameManager.restart();
-        GameManager.CenterChunksToPosition(mapToGameOffset);
+        GameManager.CenterChunksToPosition(mapToGameOffset + new Vector3(0, -100, 0));
 
         // The camera jumps 300 units out along the tube normal from the restarted player position,
         // then moves down to the follow position over 1.4 s.

@@ -12,6 +12,11 @@ public class MoveTo : MonoBehaviour
     public delegate void OnFinishedEvent();
     private OnFinishedEvent CallBackFunction;
 
+    void Awake()
+    {
+        enabled = false;
+    }
+
     public void execute(Vector3 targetPosition, float time)
     {
         execute(targetPosition, time, null);

@@ -147,7 +147,7 @@ public class PathManager {
         } else {
             newSegment.position = Vector3.zero;
             newSegment.startMomentum = new Vector3(0, 0, 1);
-            newSegment.startPathPos = 0f;
+            newSegment.startPathPos = 200f * segmentIndex;
         }
 
         float interpolateValue = 0.4f;

@@ -16,9 +16,9 @@ public class RotateTo : MonoBehaviour
     private bool local;
 
     /// <summary>
-    /// OnAwake is not a Unity message, so this never runs and the component starts enabled.
+    /// The component waits, disabled, until execute is called.
     /// </summary>
-    void OnAwake()
+    void Awake()
     {
         enabled = false;
     }

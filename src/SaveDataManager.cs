@@ -338,7 +338,7 @@ public class SaveDataManager
         {
             BinaryFormatter formatter = new BinaryFormatter();
             formatter.Binder = new SaveDataBinder();
-            FileStream saveFile = File.Open(Application.persistentDataPath + "/" + SaveFileName, FileMode.Open);
+            using FileStream saveFile = File.Open(Application.persistentDataPath + "/" + SaveFileName, FileMode.Open);
             // Replaces every field with the file's contents; a disallowed type throws here.
             SaveDataObject = (SaveData)formatter.Deserialize(saveFile);
             saveFile.Close();

@@ -12,7 +12,7 @@ public class ScaleTo : MonoBehaviour
     public delegate void OnFinishedEvent();
     private OnFinishedEvent CallBackFunction;
 
-    void OnAwake()
+    void Awake()
     {
         enabled = false;
     }

@@ -12,7 +12,7 @@ public class SpriteFadeOut : MonoBehaviour
     public delegate void OnFinishedEvent();
     private OnFinishedEvent CallBackFunction;
 
-    void OnAwake()
+    void Awake()
     {
         enabled = false;
     }

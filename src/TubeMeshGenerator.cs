@@ -46,8 +46,8 @@ public class TubeMeshGenerator
                 Vector3 previousDir = (path.points[i] - path.points[i - 1]).normalized;
                 Vector3 nextDir = (path.points[i + 1] - path.points[i]).normalized;
                 Vector3 mid = (previousDir + nextDir).normalized;
-                // The running length feeds the V texture coordinate; the first and last points do
-                // not add to it.
+                // The running length feeds the V texture coordinate; the first point does not add
+                // to it.
                 distance += Vector3.Distance(path.points[i], path.points[i - 1]);
 
                 Quaternion rotation = vectorRotationQ(new Vector3(0, 0, 1), mid);
@@ -76,6 +76,7 @@ public class TubeMeshGenerator
                 //last value
             else if (i == path.points.Count - 1)
             {
+                distance += Vector3.Distance(path.points[i], path.points[i - 1]);
                 if (path._nextSegment != null)
                 {
                     Vector3 previousDir = ((path.points[i]) - (path.points[i - 1])).normalized;

@@ -57,8 +57,7 @@ public class VisualController : MonoBehaviour {
 
             InnerFogMaterial.color = Color.Lerp(_oldInnerFogColor, _targetInnerFogColor, _interPole);
             _camera.backgroundColor = Color.Lerp(_oldCameraColor, _targetCameraColor, _interPole);
-            // The reflection is lerped on every fade, but only FadeToArea sets its endpoints, so
-            // menu fades reuse the last area's values.
+            // The reflection is lerped on every fade; menu fades hold it where it is.
             TubeMaterial.SetFloat("_TubeReflectionValue", Mathf.Lerp(_oldTubeReflectValue, _targetReflectionValue, _interPole));
           }
 	}
@@ -70,14 +69,15 @@ public class VisualController : MonoBehaviour {
     public void FadeToCarSelection()
     {
             _oldCameraColor = _camera.backgroundColor;
-            // The camera fades to MenuCameraColor here; CarSelectionCameraColor is not used.
-            _targetCameraColor = MenuCameraColor;
+            _targetCameraColor = CarSelectionCameraColor;
 
             _oldOuterFogColor = OuterFogMaterial.GetColor("_TintColor");
             _targetOuterFogColor = CarSelectionOuterFogColor;
 
             _oldInnerFogColor = InnerFogMaterial.color;
             _targetInnerFogColor = CarSelectionInnerFogColor;
+
+            _oldTubeReflectValue = _targetReflectionValue = TubeMaterial.GetFloat("_TubeReflectionValue");
 
             _interPole = 0f;
     }
@@ -91,6 +91,8 @@ public class VisualController : MonoBehaviour {
 
         _oldInnerFogColor = InnerFogMaterial.color;
         _targetInnerFogColor = new Color(0.0f, 0.0f, 0.0f, 0.0f);
+
+        _oldTubeReflectValue = _targetReflectionValue = TubeMaterial.GetFloat("_TubeReflectionValue");
 
         _interPole = 0f;
     }

@@ -24,6 +24,10 @@ public class HelperTests
         turner.AddComponent<RotateTo>().executeLocal(new Vector3(0, 350, 0), 0.5f, () => calls++);
         var label = new GameObject().AddComponent<TextMesh>();
         label.gameObject.AddComponent<SpriteFadeOut>().execute(0.5f, () => calls++);
+        // Tweens that sit on an object before execute wait for it.
+        var waiting = new GameObject().AddComponent<TextMesh>();
+        waiting.gameObject.AddComponent<ScaleTo>();
+        waiting.gameObject.AddComponent<SpriteFadeOut>();
 
         World.Frames(0.25f);
         Assert.True(turner.transform.localEulerAngles.y < 1 || turner.transform.localEulerAngles.y > 359);
@@ -36,7 +40,8 @@ public class HelperTests
         Assert.Equal(0, label.color.a);
         Assert.Null(go.GetComponent<MoveTo>());
         Assert.Null(go.GetComponent<RotateTo>());
-        foreach (var o in new[] { go, turner, label.gameObject }) Object.Destroy(o);
+        Assert.Equal((Vector3.one, 1f), (waiting.transform.localScale, waiting.color.a));
+        foreach (var o in new[] { go, turner, label.gameObject, waiting.gameObject }) Object.Destroy(o);
     }
 
     [Fact]
@@ -143,6 +148,9 @@ public class HelperTests
         barrier.quad = new GameObject();
         barrier.setPattern(1, 0);
         barrier.generate();
+        var ribbon = barrier.GetComponent<MeshFilter>().mesh;
+        Vector3 Face(int t) => Vector3.Cross(ribbon.vertices[ribbon.triangles[t + 1]] - ribbon.vertices[ribbon.triangles[t]], ribbon.vertices[ribbon.triangles[t + 2]] - ribbon.vertices[ribbon.triangles[t]]);
+        for (int t = 0; t < ribbon.triangles.Length; t += 6) Assert.True(Vector3.Dot(Face(t), Face(t + 3)) > 0);
         World.Sound.EffectSource.volume = 0;
 
         World.Frames(0.1f);

@@ -157,9 +157,10 @@ public class JobTests
     [Fact]
     public void EndWallFreezesTheCarAndCompletesTheGame()
     {
-        var sign = new Start().Run(Start.ToMap + "press Space\n" + Start.Tutorial + "wait 25\nwait 5\n", "10");
+        var sign = new Start().Run(Start.ToMap + "press Space\n" + Start.Tutorial + "wait 55\nwait 5\n", "10");
         Assert.True(Start.Distance(sign[^2], sign[^1]) < 1);
         Assert.True(Start.Shows(sign[^1], "G A M E  C O M P L E T E D"));
+        Assert.True(Number(sign[^1], @"(\d+) LY") >= 200);
         Assert.DoesNotContain("NEW AREA IN", sign[^1]);
     }
 
