@@ -60,6 +60,10 @@ public class Barrier : MonoBehaviour {
 		GetComponent<TubeObject>().OnTubeObjectPlaced -= PlacedOnPath;
 	}
 
+	void OnDestroy() {
+		Destroy(GetComponent<MeshFilter>().mesh);
+	}
+
 	/// <summary>
 	/// Builds a ribbon with one vertex pair per path unit, from 1 to 1.5 normals out from the tube.
 	/// Vertices are relative to mainPos, so the object must sit at the start position.
