@@ -5,7 +5,7 @@ public class AICar : MonoBehaviour {
 	private TubeObject tubeObject;
 	private TubeObject playerObject;
 
-	private bool pactivated = false;
+	private bool activated = false;
     private bool onPath;
 
     private float targetAngle;
@@ -17,7 +17,7 @@ public class AICar : MonoBehaviour {
 	private bool horned;
 
 	void Start() {
-        pactivated = false;
+        activated = false;
 		horned = false;
 	}
 
@@ -64,11 +64,11 @@ public class AICar : MonoBehaviour {
     private void Update() {
         if (onPath) {
             // Triggers once the player is within 20 path units behind the car.
-            if (pactivated == false && playerObject.PathPos - tubeObject.PathPos > -20) {
-                pactivated = true;
+            if (activated == false && playerObject.PathPos - tubeObject.PathPos > -20) {
+                activated = true;
                 targetAngle = Random.Range(0, 0.7f) - 0.35f;
             } else {
-                if(pactivated == true) {
+                if(activated == true) {
 					if(!horned && playerObject.PathPos > tubeObject.PathPos) {
 						horned = true;
 						FindObjectOfType<SoundController>().PlaySound(FindObjectOfType<SoundController>().SE_CarHorn, 1, Random.Range(0.7f, 1.3f));

@@ -59,19 +59,19 @@ public class AreaObject : MonoBehaviour
 		{
 			// Progress is clamped to 1. A zero duration also yields 1, so the fade completes on
 			// the next Update.
-			float tmpTarget = Mathf.Min((Time.time - timeStamp) / targetDuration, 1f);
+			float progress = Mathf.Min((Time.time - timeStamp) / targetDuration, 1f);
 			
 			if(targetState == 0)
 			{
 				for(int i = 0; i < scaleObjects.Count; i++)
 				{
-					scaleObjects[i].transform.localScale = Vector3.Lerp(originalScales[i], new Vector3(0,0,0), tmpTarget);
+					scaleObjects[i].transform.localScale = Vector3.Lerp(originalScales[i], new Vector3(0,0,0), progress);
 				}
 				for(int i = 0; i < particleObjects.Count; i++)
 				{
 					var emission = particleObjects[i].emission;
 					var rate = emission.rateOverTime;
-				    rate.constant = Mathf.Lerp(originalRates[i], 0, tmpTarget);
+				    rate.constant = Mathf.Lerp(originalRates[i], 0, progress);
 					emission.rateOverTime = rate;
 				}
 			}
@@ -79,18 +79,18 @@ public class AreaObject : MonoBehaviour
 			{
 				for(int i = 0; i < scaleObjects.Count; i++)
 				{
-					scaleObjects[i].transform.localScale = Vector3.Lerp(new Vector3(0,0,0), originalScales[i], tmpTarget);
+					scaleObjects[i].transform.localScale = Vector3.Lerp(new Vector3(0,0,0), originalScales[i], progress);
 				}
 				for(int i = 0; i < particleObjects.Count; i++)
 				{
 					var emission = particleObjects[i].emission;
 					var rate = emission.rateOverTime;
-				    rate.constant = Mathf.Lerp(0, originalRates[i], tmpTarget);
+				    rate.constant = Mathf.Lerp(0, originalRates[i], progress);
 					emission.rateOverTime = rate;
 				}
 			}
 
-			if(tmpTarget >= 1)
+			if(progress >= 1)
 			{
 
 				if(targetState == 0)

@@ -55,20 +55,20 @@ public class PathManager {
         }
     }
     public ObjectSet getObjectForDifficulty(int areaIndex, float maxLenght, float pathPos, float areaProgression) {
-        List<int> _tmp = new List<int>();
+        List<int> candidates = new List<int>();
         for (int i = 0; i < Areas[areaIndex].objectSets.Count; i++) {
             if (Areas[areaIndex].objectSets[i].length + Areas[areaIndex].objectSets[i].padding < maxLenght &&
             pathPos >= ObjectSetsCoolDown[areaIndex][i] &&
             areaProgression >= Areas[areaIndex].objectSets[i].segmentLimit) {
                 int limiter = Areas[areaIndex].objectSets[i].occurrence;
                 for (int a = 0; a < limiter; a++) {
-                    _tmp.Add(i);
+                    candidates.Add(i);
                 }
             }
         }
 
-        if (_tmp.Count > 0) {
-            int index = _tmp[Random.Range(0, _tmp.Count)];
+        if (candidates.Count > 0) {
+            int index = candidates[Random.Range(0, candidates.Count)];
             ObjectSet set = Areas[areaIndex].objectSets[index];
             ObjectSetsCoolDown[areaIndex][index] = pathPos + Areas[areaIndex].objectSets[index].cooldown;
 

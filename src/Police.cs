@@ -9,14 +9,14 @@ public class Police : MonoBehaviour {
 
     public GameObject crashPartSystem;
 
-    private bool pactivated;
+    private bool activated;
     private bool onPath;
 
     private float targetAngle;
 
 	// Use this for initialization
 	void Start () {
-	    pactivated= false;
+	    activated= false;
         Container.SetActive(false);
         GetComponent<AudioSource>().enabled = false;
         GetComponent<BoxCollider>().enabled = false;
@@ -63,8 +63,8 @@ public class Police : MonoBehaviour {
         if (onPath) {
 		    // Activates once the player is more than 10 units ahead, then chases at a speed banded
 		    // by the gap.
-		    if (pactivated == false && playerObject.PathPos - tubeObject.PathPos > 10) {
-					pactivated = true;
+		    if (activated == false && playerObject.PathPos - tubeObject.PathPos > 10) {
+					activated = true;
 
 					Container.SetActive(true);
 					GetComponent<AudioSource>().enabled = true;
@@ -77,7 +77,7 @@ public class Police : MonoBehaviour {
                 }
             }
 		    else {
-                if(pactivated == true) {
+                if(activated == true) {
 						// The speed bonus depends on position: +5.5 behind the player, +1.5 within
 						// 4 units ahead, +3.5 within 20, and +20.5 beyond.
 						if(tubeObject.PathPos < playerObject.PathPos) {

@@ -211,10 +211,10 @@ public class SaveDataManager
         // callers always get at least one row.
         if (returnList.Count == 0)
         {
-            ScoreNamePair tempSection = new ScoreNamePair();
-            tempSection.Score = 0;
-            tempSection.Distance = 0;
-            returnList.Add(tempSection);
+            ScoreNamePair emptyScore = new ScoreNamePair();
+            emptyScore.Score = 0;
+            emptyScore.Distance = 0;
+            returnList.Add(emptyScore);
         }
         return returnList;
     }
