@@ -163,7 +163,7 @@ public class GameManager : MonoBehaviour {
         // Every tutorial object goes into the first segment's chunk, offset by TutorialPos[i] from
         // its start; TutorialPos needs as many entries as tutorialObject.
         var parentChunk = getChunkForPathSegment(_currentPathSegment);
-        GameObject tutorialObj = (GameObject)Instantiate(tutorialObject[i].gameObject);
+        GameObject tutorialObj = Instantiate(tutorialObject[i].gameObject);
 
         tutorialObj.transform.parent = parentChunk.objectContainer.transform;
         tutorialObj.GetComponent<TubeObject>().Path = _currentPathSegment;
@@ -272,7 +272,7 @@ public class GameManager : MonoBehaviour {
 		objectContainer.transform.localPosition = Vector3.zero;
 
 		//Instantiate Prefab
-		GameObject tubeMeshObj = (GameObject)Instantiate(TubeMeshPrefab);
+		GameObject tubeMeshObj = Instantiate(TubeMeshPrefab);
 		tubeMeshObj.name = "TubeMesh";
 		tubeMeshObj.GetComponent<MeshFilter>().sharedMesh = _tubeMeshGenerator.generateMeshFromPathSegment(segment);
 		tubeMeshObj.GetComponent<TubeSegment>().path = segment;

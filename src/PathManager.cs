@@ -91,7 +91,7 @@ public class PathManager {
                 ObjectSetItem item = new ObjectSetItem();
                 item.type = vissetitem.type;
                 item.angle = Random.Range(0f, 1f);
-                item.offset = space * (float)b + ((Random.Range(-space, space)) / 2f);
+                item.offset = space * b + ((Random.Range(-space, space)) / 2f);
                 segment.objects.Add(item);
             }
         }
@@ -104,7 +104,7 @@ public class PathManager {
             if (remaining < 3)
                 break;
 
-            float progression = ((float)(segment.segmentIndex - Areas[segment.areaIndex].segmentIndexStart) / (float)Areas[segment.areaIndex].segmentLenght) + ((fulfilled / segment.length) * (1f / Areas[segment.areaIndex].segmentLenght));
+            float progression = ((float)(segment.segmentIndex - Areas[segment.areaIndex].segmentIndexStart) / Areas[segment.areaIndex].segmentLenght) + ((fulfilled / segment.length) * (1f / Areas[segment.areaIndex].segmentLenght));
             ObjectSet newObj = getObjectForDifficulty(segment.areaIndex, remaining, segment.startPathPos + fulfilled, progression);
 
             if (newObj != null) {
@@ -220,7 +220,7 @@ public class PathManager {
         Vector3 adder = curves[patternID].GetPointAt(offset) + fixStart;
 
         for (int i = 0; i < pointCount; i++) {
-            float lerp = offset + (((float)i / (float)pointCount) * partWidth);
+            float lerp = offset + (((float)i / pointCount) * partWidth);
             Vector3 atPoint = curves[patternID].GetPointAt(lerp) + fixStart;
             Vector3 correctedPoint = matrix.MultiplyPoint(atPoint) * scaleFactor;
             segment.points.Add(correctedPoint);

@@ -17,7 +17,7 @@ public class TubeMeshGenerator
         {
             // With 25 points each step is 2π/25, about 14.4 degrees; the ring lies in the XY plane
             // facing +Z.
-            float t = (float) i / (float) circleResolution * Mathf.PI * 2;
+            float t = (float) i / circleResolution * Mathf.PI * 2;
             circlePoints.Add(new Vector3(Mathf.Sin(t), Mathf.Cos(t), 0).normalized);
         }
     }
@@ -106,7 +106,7 @@ public class TubeMeshGenerator
                 normals.Add(p.normalized);
                 // U goes from 0 to 24/25 around the ring with no duplicate seam vertex; V is 0.1
                 // per unit of path length.
-                uv.Add(new Vector2((float)j / (float)circlePoints.Count, distance*0.1f));
+                uv.Add(new Vector2((float)j / circlePoints.Count, distance*0.1f));
             }
             if (isFirst)
             {
