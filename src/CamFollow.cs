@@ -19,17 +19,16 @@ public class CamFollow : MonoBehaviour
 
 	public void showStreetName(string name, float speed, Color color)
 	{
-		string segments_as_text = name;
 		// Adds a space after every character, including the last. For example, "CITY" becomes "C I
 		// T Y ".
-		string result = segments_as_text.Aggregate(string.Empty, (c, i) => c + i + ' ');
+		string result = name.Aggregate(string.Empty, (c, i) => c + i + ' ');
 		areaNameLabel.GetComponent<TextMesh>().text = result;
 		areaNameLabel.GetComponent<TextMesh>().color = color;
 		speedNameLabel.GetComponent<TextMesh>().color = color;
 		streetNameMaterial.SetFloat("_opacity", 0.0f);
 		streetNameState = 0;
 		streeNameInterpol = 0.0f;
-		speedNameLabel.GetComponent<TextMesh>().text = "S P E E D  x" + speed + string.Empty;
+		speedNameLabel.GetComponent<TextMesh>().text = "S P E E D  x" + speed;
 	}
 
 	public void hideStreetName()

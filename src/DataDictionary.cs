@@ -237,10 +237,8 @@ public class DataDictionary
 
 				if(ini.IsKeyExists(setName, "forceCoolDown"))
 				{
-					string[] segments_as_text = ini.ReadValue(setName, "forceCoolDown", "NULL").Split(','); 
-					List<int> segments = segments_as_text.Select(int.Parse).ToList();
-
-					set.forceCoolDowns = segments;
+					string[] coolDowns_as_text = ini.ReadValue(setName, "forceCoolDown", "NULL").Split(','); 
+					set.forceCoolDowns = coolDowns_as_text.Select(int.Parse).ToList();
 				}
 
 				if(ini.IsKeyExists(setName, "segmentLimit"))

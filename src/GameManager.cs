@@ -186,8 +186,6 @@ public class GameManager : MonoBehaviour {
 	/// <param name="count">Anzahl der zu erzeugenden Segmente</param>
 	private void generatePathSegments(int count) {
 
-		TubeArea endArea = DataDictionary.Shared().getAreas()[DataDictionary.Shared().getAreas().Count - 1];
-
 		//Neue Segmente erzeugen
 		for (int i = 0; i < count; i++) {
 

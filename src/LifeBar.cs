@@ -28,8 +28,7 @@ public class LifeBar : MonoBehaviour {
         float xOff = -(width + xDist) * 0.5f * lifes + (width + xDist)*0.5f;
         for (int i = 0; i < lifes; i++)
         {
-            Sprite mySprite = new Sprite();
-            mySprite = Sprite.Create(LifeBarTexture, new Rect(0, 0, LifeBarTexture.width, LifeBarTexture.height), new Vector2(0.5f, 0.5f));
+            Sprite mySprite = Sprite.Create(LifeBarTexture, new Rect(0, 0, LifeBarTexture.width, LifeBarTexture.height), new Vector2(0.5f, 0.5f));
             GameObject o = new GameObject();
             o.AddComponent<Image>();
             o.GetComponent<Image>().sprite = mySprite;

@@ -97,7 +97,7 @@ public partial class MapController : MonoBehaviour {
 	/// the curve's end.
 	/// </summary>
 	private Vector3 GetRealPositionForDistance(float distance) {
-		return curve.GetPointAt((distance * 1f) / curve.length);
+		return curve.GetPointAt(distance / curve.length);
 	}
 
 	/// <summary>
@@ -110,8 +110,7 @@ public partial class MapController : MonoBehaviour {
 		int intArea = (int)Mathf.Floor(area);
 		float t = area - intArea;
 
-		float realpos = Mathf.Lerp(areaPositions[intArea], areaPositions[(intArea + 1)], t);
-		return realpos;
+		return Mathf.Lerp(areaPositions[intArea], areaPositions[intArea + 1], t);
 	}
 
 	/// <summary>

@@ -25,12 +25,6 @@ public class MenuObject : MonoBehaviour {
     /// view ray. Calling this also turns the object to face the camera's forward.
     /// </summary>
     public Vector3 getTargetPosition() {
-        Quaternion AdvanceRotation = vectorRotationQ(new Vector3(0, 0, 1), Camera.main.transform.forward);
-
-        Matrix4x4 _AdvanceMatrix = Matrix4x4.TRS(Vector3.zero, AdvanceRotation, new Vector3(1, 1, 1));
-        Vector3 temp = _AdvanceMatrix.MultiplyPoint(Offset);
-
-
         Ray ray = Camera.main.ViewportPointToRay(Offset);
 
         transform.forward = Camera.main.transform.forward;

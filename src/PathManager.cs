@@ -97,7 +97,6 @@ public class PathManager {
         }
 
         float fulfilled = 0;
-        int lastId = 0;
         for (int a = 0; a < 50; a++) {
             float remaining = segment.length - fulfilled;
 
@@ -116,7 +115,6 @@ public class PathManager {
                     item.offset = newObj.objects[i].offset + fulfilled;
                     item.parameter = newObj.objects[i].parameter;
 
-                    lastId++;
                     segment.objects.Add(item);
                 }
 
@@ -161,7 +159,6 @@ public class PathManager {
             generatePattern(newSegment, Mathf.Clamp(newSegment.segmentType, 0, curves.Count - 1), part);
         }
 
-        int rem = 0;
         for (int i = 0; i < newSegment.points.Count - 8; i++) {
             Vector3 one = newSegment.points[i + 1] - newSegment.points[i];
             Vector3 two = newSegment.points[i + 3] - newSegment.points[i + 2];
@@ -169,7 +166,6 @@ public class PathManager {
 
             if (Vector3.Dot(one.normalized, two.normalized) > 0.9999f && Vector3.Dot(one.normalized, three.normalized) > 0.999f) {
                 newSegment.points.RemoveAt(i + 1);
-                rem++;
                 i--;
             }
         }
@@ -217,7 +213,6 @@ public class PathManager {
         float partWidth = 1f / part.y;
 
         Vector3 fixStart = -curves[patternID].GetPointAt(offset); //make the subcurve start at point (0,0,0)
-        Vector3 adder = curves[patternID].GetPointAt(offset) + fixStart;
 
         for (int i = 0; i < pointCount; i++) {
             float lerp = offset + (((float)i / pointCount) * partWidth);
