@@ -283,8 +283,6 @@ public class GameManager : MonoBehaviour {
 	}
 
 	private void ShiftPathSegments() {
-		var previousPathSegment = getChunkForPathSegment(_currentPathSegment);
-
 		if (_PathSegments.Count > 0) {
 			_PathSegments.RemoveAt(0);
 			_currentPathSegment = _PathSegments[0];

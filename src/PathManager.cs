@@ -203,11 +203,9 @@ public class PathManager {
     }
 
     private void generatePattern(PathSegment segment, int patternID, Vector2 part) {
-        Matrix4x4 matrix = Matrix4x4.identity;
         var rot = vectorRotationQ(new Vector3(0, 0, 1), endMomentum);
-        float scaleFactor = 1f;
-        matrix = Matrix4x4.TRS(Vector3.zero, rot, new Vector3(1, 1, 1));
-        scaleFactor = 200f / (curves[patternID].length / part.y);
+        Matrix4x4 matrix = Matrix4x4.TRS(Vector3.zero, rot, new Vector3(1, 1, 1));
+        float scaleFactor = 200f / (curves[patternID].length / part.y);
 
         float offset = 1f / part.y * (part.x - 1);
         float partWidth = 1f / part.y;
@@ -229,7 +227,6 @@ public class PathManager {
     private void generatePerlin(PathSegment segment, float size, float interpolateValue) {
         Vector3 point = Vector3.zero;
         Vector3 _Momentum = endMomentum;
-        float step = (Mathf.PI / pointCount) * 2;
 
         TubeArea area = Areas[segment.areaIndex];
 
