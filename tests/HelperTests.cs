@@ -1,4 +1,4 @@
-// The helper components (job 15) and the traffic of job 8, on objects that carry them.
+// The helper components and the traffic, on objects that carry them.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,4 +1,4 @@
-// One test a job of ../shared/design.md, through the example as a user runs it.
+// One test for each thing a player does, through the example as a user runs it.
 using System.IO;
 using System.Linq;
 using System.Runtime.Serialization.Formatters.Binary;
