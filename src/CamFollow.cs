@@ -21,7 +21,7 @@ public class CamFollow : MonoBehaviour
 	{
 		// Adds a space after every character, including the last. For example, "CITY" becomes "C I
 		// T Y ".
-		string result = name.Aggregate(string.Empty, (c, i) => c + i + ' ');
+		string result = name.Aggregate(string.Empty, (spaced, letter) => spaced + letter + ' ');
 		areaNameLabel.GetComponent<TextMesh>().text = result;
 		areaNameLabel.GetComponent<TextMesh>().color = color;
 		speedNameLabel.GetComponent<TextMesh>().color = color;

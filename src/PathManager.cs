@@ -190,16 +190,16 @@ public class PathManager {
     }
 
     private void generateStraigthLine(PathSegment segment, Vector3 dir, float interpolateValue) {
-        Vector3 _Momentum = endMomentum;
+        Vector3 momentum = endMomentum;
         Vector3 point = Vector3.zero;
         for (int i = 0; i < pointCount; i++) {
             segment.points.Add(point);
             float lerpValue = Mathf.Pow(Mathf.Min(i / (interpolateValue * pointCount), 1), 3);
-            _Momentum = _Momentum + dir * 0.05f;
-            _Momentum.Normalize();
-            point += Vector3.Lerp(endMomentum, _Momentum, lerpValue).normalized * pointLenght;
+            momentum = momentum + dir * 0.05f;
+            momentum.Normalize();
+            point += Vector3.Lerp(endMomentum, momentum, lerpValue).normalized * pointLenght;
         }
-        endMomentum = _Momentum;
+        endMomentum = momentum;
     }
 
     private void generatePattern(PathSegment segment, int patternID, Vector2 part) {
@@ -226,20 +226,20 @@ public class PathManager {
 
     private void generatePerlin(PathSegment segment, float size, float interpolateValue) {
         Vector3 point = Vector3.zero;
-        Vector3 _Momentum = endMomentum;
+        Vector3 momentum = endMomentum;
 
         TubeArea area = Areas[segment.areaIndex];
 
         for (int i = 0; i < pointCount; i++) {
             segment.points.Add(point);
             float heightFactor = ((segment.startPathPos + (i * .5f)) * curvyness) * area.curvyness;
-            _Momentum = new Vector3((Mathf.PerlinNoise(seed + heightFactor, 100) - .5f), (Mathf.PerlinNoise((seed + heightFactor), 200) - .5f), (Mathf.PerlinNoise((seed + heightFactor), -300) - .2f));
-            _Momentum.Normalize();
+            momentum = new Vector3((Mathf.PerlinNoise(seed + heightFactor, 100) - .5f), (Mathf.PerlinNoise((seed + heightFactor), 200) - .5f), (Mathf.PerlinNoise((seed + heightFactor), -300) - .2f));
+            momentum.Normalize();
 
             float lerpValue = Mathf.Pow(Mathf.Min(i / (interpolateValue * pointCount), 1), 3);
 
-            point += Vector3.Lerp(endMomentum, _Momentum, lerpValue).normalized * pointLenght;
+            point += Vector3.Lerp(endMomentum, momentum, lerpValue).normalized * pointLenght;
         }
-        endMomentum = _Momentum;
+        endMomentum = momentum;
     }
 }
